@@ -69,10 +69,8 @@ public class trafficLights : MonoBehaviour{
 	}
 
 	public virtual void  Update (){
-		// The countdown runs only while head 2 shows red and its sensor reports a vehicle;
-		// otherwise the current phase is repainted every frame.
-		if(traffic2RedOn && trigger2.trigged)
-			changeInterval-=Time.deltaTime;
+		// The countdown runs every frame.
+		changeInterval-=Time.deltaTime;
 
 		// Phase ranges are fractions of the full length. For 10 s: phase1 (6.5, 10], phase11 (5,
 		// 6.5], phase2 (1.5, 5], phase22 (0, 1.5].

@@ -68,9 +68,8 @@ public class Car : MonoBehaviour
         if (!NoEmiter)
             egzoz.emissionRate = carSpeed * vc.throttleInput;
         
-        // Cast binds before the multiply, so speed is truncated first: 3.7 m/s gives 3 * 5 = 15.
-        // Emission above uses last step's value.
-        carSpeed = (int)GetComponent<Rigidbody>().velocity.magnitude * 5;
+        // The product is truncated: 3.7 m/s gives 18. Emission above uses last step's value.
+        carSpeed = (int)(GetComponent<Rigidbody>().velocity.magnitude * 5);
     }
 
 

@@ -177,7 +177,7 @@ public class TrafficLights : MonoBehaviour
 		}
 		
 		//PHASE 1.1
-		if (changeInterval > changeInterval2*0.5f && changeInterval <= changeInterval2*0.75f) {
+		if (changeInterval > changeInterval2*0.5f && changeInterval <= changeInterval2*0.65f) {
 			phase11();
 		}
 		
@@ -187,7 +187,7 @@ public class TrafficLights : MonoBehaviour
 		}
 		
 		//PHASE 2.2
-		if (changeInterval > changeInterval2*0.0f && changeInterval <= changeInterval2*0.25f) {
+		if (changeInterval > changeInterval2*0.0f && changeInterval <= changeInterval2*0.15f) {
 			phase22();
 		}
 		
