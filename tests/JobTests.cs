@@ -328,6 +328,8 @@ public class JobTests
 		Host.Frame (0.1f);
 		Assert.Equal (0, car.carSpeed);
 		Assert.False (car.rightSignal[0].activeSelf);
+		Hit (car.gameObject, Obj ("cone", tag: "cone"));
+		Assert.Equal ("lost: crashed", game.outcome);
 	}
 
 	[Fact]

@@ -55,7 +55,8 @@ public class Car : MonoBehaviour
     {
 		if (Application.loadedLevelName != SceneName){
             this.enabled = false;
-
+            // Start does not run on a disabled script, and Crashed and LostObject still need the game.
+            Start();
 		}
     }
 
