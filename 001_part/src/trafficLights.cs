@@ -37,14 +37,14 @@ public class trafficLights : MonoBehaviour{
 	/// Full cycle length captured at Start; changeInterval counts down against it. A value of zero
 	/// or less leaves every phase range empty.
 	/// </summary>
-	private float changeInterval2;
+	private float cycleLength;
 
 	public bool traffic1RedOn=false;
 	public bool traffic2RedOn=false;
 
 	public virtual void  Start (){
 		
-		changeInterval2=changeInterval;
+		cycleLength=changeInterval;
 
 		// Child order matters: child 0 is head 1 and child 1 is head 2. Both heads use the same
 		// lamp names, and a missing name leaves a null that fails in the phase methods.
@@ -74,22 +74,22 @@ public class trafficLights : MonoBehaviour{
 
 		// Phase ranges are fractions of the full length. For 10 s: phase1 (6.5, 10], phase11 (5,
 		// 6.5], phase2 (1.5, 5], phase22 (0, 1.5].
-		if(changeInterval>changeInterval2*0.65f && changeInterval<=changeInterval2){
+		if(changeInterval>cycleLength*0.65f && changeInterval<=cycleLength){
 			phase1();
 		}
-		if(changeInterval>changeInterval2*0.5f && changeInterval<=changeInterval2*0.65f){
+		if(changeInterval>cycleLength*0.5f && changeInterval<=cycleLength*0.65f){
 			phase11();
 		}
-		if(changeInterval>changeInterval2*0.15f && changeInterval<=changeInterval2*0.5f){
+		if(changeInterval>cycleLength*0.15f && changeInterval<=cycleLength*0.5f){
 			phase2();
 		}
-		if(changeInterval>changeInterval2*0.00f && changeInterval<=changeInterval2*0.15f){
+		if(changeInterval>cycleLength*0.00f && changeInterval<=cycleLength*0.15f){
 			phase22();
 		}
 		// The reset comes after the checks, so the frame that reaches zero paints nothing and
 		// phase1 runs on the next frame.
 		if(changeInterval<=0)
-			changeInterval=changeInterval2;
+			changeInterval=cycleLength;
 	}
 
 	public virtual void phase1 (){

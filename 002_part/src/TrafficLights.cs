@@ -27,7 +27,7 @@ public class TrafficLights : MonoBehaviour
 	public Texture darkTexture;
 	public Texture lightsTexture;
 	public float changeInterval;
-	float changeInterval2;
+	float cycleLength;
 	public bool traffic1RedOn;
 	public bool traffic2RedOn;
 	public bool direction1fwd;
@@ -44,7 +44,7 @@ public class TrafficLights : MonoBehaviour
 
 		// Keeps the inspector value as the full cycle length, while changeInterval becomes the
 		// countdown within the current cycle.
-		changeInterval2 = changeInterval;
+		cycleLength = changeInterval;
 		// Child order matters: the first child is light 1 and the second is light 2. The trigger
 		// lookups throw if a named child is missing.
 		traffic1 = transform.GetChild (0);
@@ -172,29 +172,29 @@ public class TrafficLights : MonoBehaviour
 		changeInterval -= Time.deltaTime;
 		
 		//PHASE 1
-		if (changeInterval > changeInterval2*0.65f && changeInterval <= changeInterval2) {
+		if (changeInterval > cycleLength*0.65f && changeInterval <= cycleLength) {
 			phase1();
 		}
 		
 		//PHASE 1.1
-		if (changeInterval > changeInterval2*0.5f && changeInterval <= changeInterval2*0.65f) {
+		if (changeInterval > cycleLength*0.5f && changeInterval <= cycleLength*0.65f) {
 			phase11();
 		}
 		
 		//PHASE 2
-		if (changeInterval > changeInterval2*0.15f && changeInterval <= changeInterval2*0.5f) {
+		if (changeInterval > cycleLength*0.15f && changeInterval <= cycleLength*0.5f) {
 			phase2();
 		}
 		
 		//PHASE 2.2
-		if (changeInterval > changeInterval2*0.0f && changeInterval <= changeInterval2*0.15f) {
+		if (changeInterval > cycleLength*0.0f && changeInterval <= cycleLength*0.15f) {
 			phase22();
 		}
 		
-		// Resetting to the full length drops any overshoot, so each cycle lasts changeInterval2
+		// Resetting to the full length drops any overshoot, so each cycle lasts cycleLength
 		// plus up to one frame.
 		if (changeInterval <= 0.0f) {
-			changeInterval = changeInterval2;
+			changeInterval = cycleLength;
 		}
 	}
 	
