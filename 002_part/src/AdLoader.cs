@@ -19,7 +19,7 @@ public class AdLoader : MonoBehaviour {
 	private GoogleMobileAdBanner banner;
 	VideoListenerImplementation videoListener;
 
-    private static Dictionary<string, GoogleMobileAdBanner> _refisterdBanners = null;
+    private static Dictionary<string, GoogleMobileAdBanner> _registeredBanners = null;
 
     void Start()
     {
