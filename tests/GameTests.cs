@@ -11,12 +11,12 @@ using Xunit;
 
 // Each test builds its scene as a level would hold it, runs frames and hands in the contacts and
 // clicks that Unity's physics and UI would.
-public class JobTests
+public class GameTests
 {
 	static readonly Texture lights = new Texture { name = "lights" };
 	readonly Game game;
 
-	public JobTests ()
+	public GameTests ()
 	{
 		Host.Clear ();
 		Application.loadedLevelName = "Scene";
