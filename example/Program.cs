@@ -123,14 +123,14 @@ static class Program
 	static void Main ()
 	{
 		Build ();
-		Console.WriteLine ("== Traffic lights over one 10 s cycle (002 TrafficLights, then 001 trafficLights)");
+		Console.WriteLine ("== Traffic lights over one 10 s cycle (TrafficLights, then the older trafficLights)");
 		for (int second = 1; second <= 11; second++) {
 			Host.Frame (1);
-			Console.WriteLine ($"{second,2} s  002 {Heads (light.traffic1, light.traffic2, light.traffic1RedOn, light.traffic2RedOn)}");
-			Console.WriteLine ($"      001 {Heads (oldLight.traffic1, oldLight.traffic2, oldLight.traffic1RedOn, oldLight.traffic2RedOn)}");
+			Console.WriteLine ($"{second,2} s  new {Heads (light.traffic1, light.traffic2, light.traffic1RedOn, light.traffic2RedOn)}");
+			Console.WriteLine ($"      old {Heads (oldLight.traffic1, oldLight.traffic2, oldLight.traffic1RedOn, oldLight.traffic2RedOn)}");
 		}
 
-		Console.WriteLine ("== AI car at the 002 light");
+		Console.WriteLine ("== AI car at the TrafficLights light");
 		foreach ((TrigControl trigger, string where) in new[] { (light.trigger1, "head 1 (red)"), (light.trigger2, "head 2 (green)") }) {
 			Enter (trigger, aiCar.GetComponent<Collider> ());
 			Host.Frame (0.1f);
@@ -141,7 +141,7 @@ static class Program
 		Console.WriteLine ("== Triggers");
 		Collider body = car.GetComponent<Collider> ();
 		Enter (oldLight.trigger1, body);
-		Console.Write ($"001 triggerControl trigged on enter {oldLight.trigger1.trigged}");
+		Console.Write ($"older triggerControl trigged on enter {oldLight.trigger1.trigged}");
 		oldLight.trigger1.gameObject.SendMessage ("OnTriggerExit", body);
 		Console.WriteLine ($", after exit {oldLight.trigger1.trigged}");
 		Enter (gate, body);
@@ -181,7 +181,7 @@ static class Program
 		Console.WriteLine ("== Rounds, each in a fresh scene");
 		Build ();
 		Host.Frame (0.1f);
-		Console.Write ("crossing head 1 of the 002 light on red: ");
+		Console.Write ("crossing head 1 of the TrafficLights light on red: ");
 		foreach (string trigger in new[] { "fronttrigger", "trigger", "backtrigger" }) {
 			Enter (light.traffic1.FindChild (trigger), car.GetComponent<Collider> ());
 			Host.Frame (0.1f);

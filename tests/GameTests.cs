@@ -36,7 +36,7 @@ public class GameTests
 
 	static void Hit (GameObject target, GameObject other) => target.SendMessage ("OnCollisionEnter", new Collision { gameObject = other });
 
-	// A light with two heads of lamps and the named triggers, as 001 trafficLights and 002
+	// A light with two heads of lamps and the named triggers, as the older trafficLights and
 	// TrafficLights expect them.
 	static T Light<T, TTrigger> (params string[] triggers) where T : MonoBehaviour, new () where TTrigger : MonoBehaviour, new ()
 	{
@@ -68,7 +68,7 @@ public class GameTests
 		return lamps + " " + dudes + " " + (light.traffic1RedOn ? 1 : 0) + (light.traffic2RedOn ? 1 : 0);
 	}
 
-	// Eleven one-second frames of a ten-second cycle; the yellow steps' flags differ between 001 and 002.
+	// Eleven one-second frames of a ten-second cycle; the yellow steps' flags differ between the two lights.
 	static void AssertCycle (object light, string yellowFlags)
 	{
 		string[] expected = { "RG gr 10", "RG gr 10", "RG gr 10", "RY gr " + yellowFlags, "GR rg 01", "GR rg 01", "GR rg 01", "GR rg 01",
